@@ -1,0 +1,35 @@
+using MileLio.Commons.Interfaces;
+using MileLio.Commons.Utils;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace ConciliacionesTC
+{
+    public class Maestro_4 : IConcileableTC, IExtension
+    {
+        private const string TARJETA_COD = "MAESTRO";
+
+        public string Nombre
+        {
+            get { return "MAESTRO v4 [csv]"; }
+        }
+
+        public string CodigoTarjeta { get; set; }
+
+        public List<ICuponConciliacion> LeerConciliacion(string filesDir)
+        {
+            if (StringUtils.IsNullOrWhiteSpace(filesDir))
+                throw new ArgumentNullException("filesDir");
+
+            List<ICuponConciliacion> conciliaciones = new List<ICuponConciliacion>();
+
+            string[] files = Directory.GetFiles(filesDir, "*.csv");
+
+            foreach (var file in files)
+                conciliaciones.AddRange(MasterCommons_4.ParseFile(file, MasterType4.MAESTRO));
+
+            return conciliaciones;
+        }
+    }
+}

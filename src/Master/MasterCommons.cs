@@ -1,0 +1,182 @@
+using MileLio.Commons;
+using MileLio.Commons.Exceptions;
+using MileLio.Commons.Interfaces;
+using MileLio.Commons.Utils;
+using MileLio.Entities;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace ConciliacionesTC
+{
+    public static class MasterCommons
+    {
+        private const string PESOS_COD = "UYU";
+        private const string DOLARES_COD = "USD";
+        private const int MAX_NOMBRE_ARCHIVO = 4000;
+
+        /// <summary>
+        /// MASTER v3
+        /// </summary>
+        public static List<ICuponConciliacion> ParseFile(string file, MasterType MasterType)
+        {
+            int contLine = 0;
+
+            try
+            {
+                List<ICuponConciliacion> transaciones = new List<ICuponConciliacion>();
+                List<string[]> lines = new List<string[]>();
+                using (StreamReader sr = new StreamReader(file))
+                {
+                    string line = sr.ReadLine();
+                    if (line == null)
+                        return transaciones;
+
+                    while ((line = sr.ReadLine()) != null)
+                    {
+                        string[] items = line.Split(';');
+                        if (items[0] != "" && items[1] != "" && items[2] != "")
+                            lines.Add(items);
+                    }
+                }
+
+                foreach (var strings in lines)
+                {
+                    contLine++;
+
+                    if (strings[7].EqualsIgnoreCaseTrimmed("Ventas"))
+                    {
+
+                        if(strings[2].EqualsIgnoreCaseTrimmed(""))
+                        {
+                            continue;
+                        }
+
+                        TipoCuponCredito TipoCuponCredito = TipoCuponCredito.CONTADO;
+
+                        CuponesConciliacion conciliacion = new CuponesConciliacion();
+                        if (MasterType == MasterType.MAESTRO)
+                        {
+                            if (strings[5].EqualsIgnoreCaseTrimmed("MAESTRO"))
+                                conciliacion.TarjetaCodigo = "MAESTRO";
+                            else
+                            {
+                                continue; //quitamos las de Master o Master prepaga
+                            }
+                        }
+                        else if (MasterType == MasterType.MASTER)
+                        {
+                            if (strings[5].EqualsIgnoreCaseTrimmed("MASTERCARD") || strings[5].EqualsIgnoreCaseTrimmed("MASTERCARD PREPAGA"))
+                                conciliacion.TarjetaCodigo = "MASTER";
+                            else
+                            {
+                                continue; //quitamos las de Maestro
+                            }
+                        }
+                        else if (MasterType == MasterType.LIDER)
+                        {
+                            if (strings[5].EqualsIgnoreCaseTrimmed("RED LIDER") || strings[5].EqualsIgnoreCaseTrimmed("LIDER"))
+                                conciliacion.TarjetaCodigo = "LIDER";
+                            else
+                            {
+                                continue;
+                            }
+                        }
+                        else if (MasterType == MasterType.SODEXO)
+                        {
+                            if (strings[5].EqualsIgnoreCaseTrimmed("SODEXO") || strings[5].EqualsIgnoreCaseTrimmed("SODEXO ROU LIDER"))
+                                conciliacion.TarjetaCodigo = "SODEXO";
+                            else
+                            {
+                                continue;
+                            }
+                        }
+                        else
+                        {
+                            continue;
+                        }
+
+                        conciliacion.Autorizacion = "";
+
+                        try
+                        {
+                            conciliacion.Cuotas = int.Parse(strings[15]) == 0 ? 1 : int.Parse(strings[15]);
+                        }
+                        catch (Exception ex)
+                        {
+                            throw new BusinessException(string.Format("No se pudo obtener el valor de las Cuotas. Columna {0} , Valor {1}", 16, strings[15]), ex, ExceptionType.BusinessError);
+                        }
+
+                        conciliacion.NroCupon = strings[14];
+
+                        try
+                        {
+                            DateTime fechaTransaccion;
+                            if (!DateTime.TryParseExact(strings[2], "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out fechaTransaccion))
+                            {
+                                conciliacion.Fecha = DateTimeUtil.ParseDayMonthYear(strings[2]);
+                            }
+                            else
+                            {
+                                conciliacion.Fecha = fechaTransaccion;
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            throw new BusinessException(string.Format("No se pudo obtener el valor de la Fecha. Columna {0} , Valor {1}", 3, strings[2]), ex, ExceptionType.BusinessError);
+                        }
+
+                        try
+                        {
+                            DateTime fechaTransaccion;
+                            if (!DateTime.TryParseExact(strings[1], "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal, out fechaTransaccion))
+                            {
+                                conciliacion.FechaPago = DateTimeUtil.ParseDayMonthYear(strings[1]);
+                            }
+                            else
+                            {
+                                conciliacion.FechaPago = fechaTransaccion;
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            throw new BusinessException(string.Format("No se pudo obtener el valor de la Fecha. Columna {0} , Valor {1}", 2, strings[1]), ex, ExceptionType.BusinessError);
+                        }
+
+                        if (strings[4].EqualsIgnoreCaseTrimmed(PESOS_COD) || strings[4].EqualsIgnoreCaseTrimmed("PESOS"))
+                            conciliacion.MonedaCodigo = PESOS_COD;
+                        else
+                            conciliacion.MonedaCodigo = DOLARES_COD;
+
+                        try
+                        {
+                            conciliacion.Monto = decimal.Parse(strings[18]);
+                        }
+                        catch (Exception ex)
+                        {
+                            throw new BusinessException(string.Format("No se pudo obtener el valor del MONTO. Columna {0} , Valor {1}", 19, strings[18]), ex, ExceptionType.BusinessError);
+                        }
+
+                        conciliacion.NroTarjeta = strings[17];
+                        conciliacion.NroTarjeta = conciliacion.NroTarjeta.Replace("*", "");
+                        if (conciliacion.NroTarjeta.EqualsIgnoreCase("0000"))
+                        {
+                            continue;
+                        }
+
+                        conciliacion.TipoCupon = TipoCuponCredito;
+                        conciliacion.ArchivoImportacion = file.LimitMaxLength(MAX_NOMBRE_ARCHIVO, false);
+                        transaciones.Add(conciliacion);
+                    }
+                }
+
+                return transaciones;
+            }
+            catch (Exception ex)
+            {
+                throw new Exception(StringUtils.FormatString("Error al procesar el archivo {0}, linea: {1}.\n{2}", file, contLine, ex.Message));
+            }
+        }
+    }
+}
