@@ -179,4 +179,12 @@ namespace ConciliacionesTC
             }
         }
     }
+
+    public enum MasterType
+    {
+        MASTER,
+        MAESTRO,
+        LIDER,
+        SODEXO
+    }
 }

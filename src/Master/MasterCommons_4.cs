@@ -173,4 +173,12 @@ namespace ConciliacionesTC
                 }
             }
     }
+
+    public enum MasterType4
+    {
+        MASTER,
+        MAESTRO,
+        LIDER,
+        SODEXO
+    }
 }

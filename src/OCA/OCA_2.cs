@@ -1,3 +1,4 @@
+using MileLio.Commons;
 using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
 using MileLio.Commons.Utils;

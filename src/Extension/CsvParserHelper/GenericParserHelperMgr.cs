@@ -2,7 +2,6 @@ using System.IO;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
-using MileLio.Commons.Utils.Serialization.Csv;
 using ConciliacionesTC.CsvParserHelper.Converters;
 
 namespace ConciliacionesTC.CsvParserHelper

@@ -1,10 +1,8 @@
 using CsvHelper;
 using CsvHelper.Configuration;
-using MileLio.Commons.Constants;
 using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
 using MileLio.Commons.Utils;
-using MileLio.Commons.Utils.Serialization.Csv;
 using MileLio.Entities;
 using System;
 using System.Collections.Generic;

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using MileLio.Commons.Constants;
 using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
 using MileLio.Commons.Utils;
 using CsvHelper;
-using MileLio.Commons.Utils.Serialization.Csv;
-using MileLio.Commons.Utils.Serialization;
 using System.Globalization;
 using MileLio.Entities;
 

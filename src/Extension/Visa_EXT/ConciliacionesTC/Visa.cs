@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using MileLio.Commons.Constants;
 using MileLio.Commons.Exceptions;
 using MileLio.Commons.Interfaces;
 using MileLio.Commons.Utils;
 using CsvHelper;
-using MileLio.Commons.Utils.Serialization.Csv;
-using MileLio.Commons.Utils.Serialization;
 using MileLio.Entities;
 
 namespace ConciliacionesTC
@@ -258,5 +255,11 @@ namespace ConciliacionesTC
         }
 
         #endregion
+    }
+
+    public enum VisaType
+    {
+        VISA,
+        VISA_ELECTRON
     }
 }

@@ -1,0 +1,15 @@
+using CsvHelper;
+using CsvHelper.Configuration;
+using CsvHelper.TypeConversion;
+using MileLio.Commons.Utils;
+
+namespace ConciliacionesTC.CsvParserHelper.Converters
+{
+    class AutorizacionConverter : DefaultTypeConverter
+    {
+        public override object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
+        {
+            return StringUtils.TrimOrEmpty(text);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ConciliacionesTC.CsvParserHelper.Enums
+{
+    enum ProcesarLineaCuponAction
+    {
+        Procesar,
+        NoProcesar
+    }
+}

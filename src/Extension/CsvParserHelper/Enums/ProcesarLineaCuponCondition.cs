@@ -1,0 +1,8 @@
+namespace ConciliacionesTC.CsvParserHelper.Enums
+{
+    enum ProcesarLineaCuponCondition
+    {
+        Igual,
+        Distinto
+    }
+}
