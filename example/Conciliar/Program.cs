@@ -18,7 +18,7 @@ namespace Conciliar
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
 
             var tipos = typeof(Generic).Assembly.GetTypes()
-                .Where(t => t.IsPublic && !t.IsAbstract && typeof(IConcileableTC).IsAssignableFrom(t))
+                .Where(t => t.IsPublic && typeof(IConcileableTC).IsAssignableFrom(t))
                 .OrderBy(t => t.Name).ToList();
 
             if (args.Length == 0)
