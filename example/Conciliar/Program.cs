@@ -14,7 +14,7 @@ namespace Conciliar
         {
             var culture = new CultureInfo("es-UY");
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = culture;
-            var folder = args.Length > 1 ? Path.GetFullPath(args[1]) : null;
+            var folder = args.Length > 1 && !string.IsNullOrWhiteSpace(args[1]) ? Path.GetFullPath(args[1]) : args.ElementAtOrDefault(1);
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
 
             var tipos = typeof(Generic).Assembly.GetTypes()
