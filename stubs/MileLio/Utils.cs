@@ -1,8 +1,7 @@
-// Stand-in for the host's framework (MileLio.Commons.Utils and its string extensions): only what ConciliacionesTC calls.
+// Stand-in for the host's framework (MileLio.Commons.Utils): only what ConciliacionesTC calls.
 using System;
 using System.Globalization;
 using System.Linq;
-using MileLio.Commons.Utils;
 
 namespace MileLio.Commons.Utils
 {
@@ -29,7 +28,7 @@ namespace MileLio.Commons.Utils
             return text.Length <= count ? text : text.Substring(text.Length - count);
         }
 
-        public static string LimitMaxLength(string text, int maxLength, bool addEllipsis = false)
+        public static string LimitMaxLength(this string text, int maxLength, bool addEllipsis = false)
         {
             if (text == null || text.Length <= maxLength)
                 return text;
@@ -41,12 +40,12 @@ namespace MileLio.Commons.Utils
             return string.Format(format, args);
         }
 
-        public static bool EqualsIgnoreCase(string text, string other)
+        public static bool EqualsIgnoreCase(this string text, string other)
         {
             return string.Equals(text, other, StringComparison.OrdinalIgnoreCase);
         }
 
-        public static bool EqualsIgnoreCaseTrimmed(string text, string other)
+        public static bool EqualsIgnoreCaseTrimmed(this string text, string other)
         {
             return EqualsIgnoreCase(text == null ? null : text.Trim(), other == null ? null : other.Trim());
         }
@@ -62,27 +61,6 @@ namespace MileLio.Commons.Utils
         public static DateTime ParseDayMonthYear(string text)
         {
             return DateTime.ParseExact(StringUtils.TrimOrEmpty(text), "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None);
-        }
-    }
-}
-
-namespace MileLio.Commons
-{
-    public static class StringExtensions
-    {
-        public static bool EqualsIgnoreCase(this string text, string other)
-        {
-            return StringUtils.EqualsIgnoreCase(text, other);
-        }
-
-        public static bool EqualsIgnoreCaseTrimmed(this string text, string other)
-        {
-            return StringUtils.EqualsIgnoreCaseTrimmed(text, other);
-        }
-
-        public static string LimitMaxLength(this string text, int maxLength, bool addEllipsis)
-        {
-            return StringUtils.LimitMaxLength(text, maxLength, addEllipsis);
         }
     }
 }
