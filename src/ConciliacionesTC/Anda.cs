@@ -70,7 +70,7 @@ namespace ConciliacionesTC
                         Autorizacion = StringUtils.TrimOrEmpty(lineFields[19]),
                         Fecha = DateTime.ParseExact(StringUtils.TrimOrEmpty(lineFields[1]), "yyyyMMdd", ci, DateTimeStyles.None),
                         MonedaCodigo = PESOS_COD,
-                        Monto = decimal.Parse(StringUtils.TrimOrEmpty(lineFields[2])),
+                        Monto = decimal.Parse(StringUtils.TrimOrEmpty(lineFields[2]), ci),
                         NroTarjeta = StringUtils.LastCharacters(lineFields[0], 4),
                         TipoCupon = tipoCupon,
                         TarjetaCodigo = TARJETA_COD,

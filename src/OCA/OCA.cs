@@ -49,7 +49,7 @@ namespace ConciliacionesTC
             foreach (var line in lines)
             {
                 // control de linea
-                if (line.Length < 10)
+                if (line.Length < 88)
                 {
                     continue;
                 }
@@ -68,21 +68,22 @@ namespace ConciliacionesTC
                     string montoDolares = StringUtils.RemoveAllWhiteSpace(line.Substring(72, 13)); // del 73 al 85
                     string movimiento = line.Substring(85, 3).Trim(); // del 86 al 88
 
-                    int nroQuota = 0;
-                    int.TryParse(lote, out nroQuota);
+                    int nroQuota = 1;
 
                     Decimal montoPesos;
                     montoPesos = 0;
                     string moneda = "";
                     if (!StringUtils.IsNullOrWhiteSpace(montoDolares))
                     {
-                        Decimal.TryParse(montoDolares, out montoPesos);
+                        if (!Decimal.TryParse(montoDolares, NumberStyles.Number, culture, out montoPesos))
+                            throw new BusinessException(string.Format("No se pudo obtener el valor del MONTO. Valor {0}", montoDolares), ExceptionType.BusinessError);
                         moneda = DOLARES_COD;
                     }
 
                     if (!StringUtils.IsNullOrWhiteSpace(monto))
                     {
-                        Decimal.TryParse(monto, out montoPesos);
+                        if (!Decimal.TryParse(monto, NumberStyles.Number, culture, out montoPesos))
+                            throw new BusinessException(string.Format("No se pudo obtener el valor del MONTO. Valor {0}", monto), ExceptionType.BusinessError);
                         moneda = PESOS_COD;
                     }
 

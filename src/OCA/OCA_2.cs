@@ -111,7 +111,7 @@ namespace ConciliacionesTC
                     montoStr = values[6];
                     if (decimalSeparator.Equals(",") && montoStr.Contains(".") && !montoStr.Contains(",") )
                         montoStr = montoStr.Replace('.', ',');
-                    monto = decimal.Parse(montoStr);
+                    monto = decimal.Parse(montoStr, culture);
                 }
                 catch (Exception ex)
                 {
@@ -152,7 +152,7 @@ namespace ConciliacionesTC
                     montoStr = values[7];
                     if (decimalSeparator.Equals(",") && montoStr.Contains(".") && !montoStr.Contains(","))
                         montoStr = montoStr.Replace('.', ',');
-                    monto = decimal.Parse(montoStr);
+                    monto = decimal.Parse(montoStr, culture);
                 }
                 catch (Exception ex)
                 {

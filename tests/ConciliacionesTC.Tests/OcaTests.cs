@@ -1,4 +1,6 @@
 using MileLio.Commons.Exceptions;
+using System.Globalization;
+using System.Linq;
 using Xunit;
 
 namespace ConciliacionesTC.Tests
@@ -17,13 +19,38 @@ namespace ConciliacionesTC.Tests
             Archivo("oca.txt", "LIQUIDACION OCA",
                 LineaOca("01/12/2026", "3", "1001", "TEF01", "XXXXXXXXXXXX1234", "1.234,56", "", "ON "),
                 LineaOca("02/12/2026", "1", "1002", "TEF02", "XXXXXXXXXXXX5678", "", "100,25", "OF "),
+                "01/12/2026 TOTAL PESOS 1.234,56",
                 "TOTAL");
 
             Assert.Equal(new[]
             {
-                "OCA | 01/12/2026 | 1234 | 1001 | TEF01 | 3 | UYU | 1234,56 | CONTADO",
+                "OCA | 01/12/2026 | 1234 | 1001 | TEF01 | 1 | UYU | 1234,56 | CONTADO",
                 "OCA | 02/12/2026 | 5678 | 1002 | TEF02 | 1 | USD | 100,25 | CREDITO"
             }, LeerResumen("OCA"));
+        }
+
+        [Fact]
+        public void OCA_RechazaUnMontoQueNoPuedeLeer()
+        {
+            Archivo("oca.txt", LineaOca("01/12/2026", "3", "1001", "TEF01", "XXXXXXXXXXXX1234", "1,234.56", "", "ON "));
+
+            var ex = Assert.Throws<BusinessException>(() => Leer("OCA"));
+
+            Assert.Equal("No se pudo obtener el valor del MONTO. Valor 1,234.56", ex.Message);
+        }
+
+        [Fact]
+        public void LosLectoresConCulturaEsUYLeenElMontoAunqueElHiloTengaOtra()
+        {
+            Archivo("oca.txt", LineaOca("01/12/2026", "3", "1001", "TEF01", "XXXXXXXXXXXX1234", "1.234,56", "", "ON "));
+            Archivo("oca.csv", Fila(23, (1, "PLAN 3"), (2, "0"), (3, "20261201"), (4, "1/12/2026"), (6, "300.50"), (7, "300.50"), (17, "ON"), (18, "A1"), (21, "OCA")));
+            Archivo("anda.txt", "TARJETA;FECHA;IMPORTE", Fila(20, (0, "6011000011112222"), (1, "20261201"), (2, "1.500,50")));
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+
+            Assert.Equal(1234.56m, Leer("OCA").Single().Monto);
+            Assert.Equal(300.50m, Leer("OCA_2").Single().Monto);
+            Assert.Equal(300.50m, Leer("OCA_3").Single().Monto);
+            Assert.Equal(1500.50m, Leer("Anda").Single().Monto);
         }
 
         [Fact]

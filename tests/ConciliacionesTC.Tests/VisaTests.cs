@@ -18,7 +18,7 @@ namespace ConciliacionesTC.Tests
 
         [Theory]
         [InlineData("Visa", "VISA | 01/12/2026 | 1111 | R1 | 000101 | 3 | UYU | 1500,75 | Debito", "VISA | 03/12/2026 | 3333 | R3 | 000103 | 1 | USD | 99,10 | Debito")]
-        [InlineData("VisaElectron", "VISA | 02/12/2026 | 2222 | R2 | 000102 | 1 | UYU | 250,00 | Debito", "VISA | 04/12/2026 | 4444 | R4 | 000104 | 7 | UYU | 10,00 | Debito")]
+        [InlineData("VisaElectron", "VISA_EL | 02/12/2026 | 2222 | R2 | 000102 | 1 | UYU | 250,00 | Debito", "VISA_EL | 04/12/2026 | 4444 | R4 | 000104 | 7 | UYU | 10,00 | Debito")]
         public void CadaLectorVisaTomaSusCodigosDePlanEnLineasCortasYLargas(string clase, params string[] esperados)
         {
             Archivo("visa.txt", "CABEZAL VISA",
@@ -47,7 +47,8 @@ namespace ConciliacionesTC.Tests
                 FilaVisa2("\"DEBITO / ELECTRON\"", "\"1,234\"", "\"POS ONLINE\"", "\"Dic 05, 2026 @ 10:00:00 (UYT)\"", "\"1,500.25\"", "858", "\"1111\""),
                 FilaVisa2("\"DEBITO - CONTADO\"", "\"76\"", "\"PORTAL de PAGOS VbV\"", "\"Set 15, 2026 @ 09:00:00 (UYT)\"", "\"15.00\"", "840", "\"3333\""),
                 FilaVisa2("\"ALIMENTACION\"", "\"77\"", "\"POS OFFLINE\"", "\"Nov 30, 2026 @ 09:00:00 (UYT)\"", "\"320.00\"", "858", "\"2222\""),
-                FilaVisa2("\"CREDITO\"", "\"78\"", "\"POS ONLINE\"", "\"Dic 06, 2026 @ 09:00:00 (UYT)\"", "\"10.00\"", "858", "\"4444\""));
+                FilaVisa2("\"CREDITO\"", "\"78\"", "\"POS ONLINE\"", "\"Dic 06, 2026 @ 09:00:00 (UYT)\"", "\"10.00\"", "858", "\"4444\""),
+                "");
 
             Assert.Equal(new[]
             {

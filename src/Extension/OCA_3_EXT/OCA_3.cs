@@ -99,7 +99,7 @@ namespace ConciliacionesTC
                 monto = values[7];
                 if (decimalSeparator.Equals(",") && monto.Contains(".") && !monto.Contains(","))
                     monto = monto.Replace('.', ',');
-                montoVal = decimal.Parse(monto);
+                montoVal = decimal.Parse(monto, cultureInfo);
             }
             catch (Exception ex)
             {

@@ -61,7 +61,8 @@ namespace ConciliacionesTC
                     string[] arrayValues;
                     Regex separador = new Regex(",(?=(?:[^\"]*\"[^\"]*\")*(?![^\"]*\"))");
                     arrayValues = separador.Split(line);
-                    arrayResult.Add(arrayValues);
+                    if (arrayValues.Length > 19)
+                        arrayResult.Add(arrayValues);
                 }
             }
 

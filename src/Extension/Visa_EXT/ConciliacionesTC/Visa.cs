@@ -48,7 +48,7 @@ namespace ConciliacionesTC
 
     public class VisaElectron : IConcileableTC, IExtension
     {
-        private const string TARJETA_COD = "VISA_EL";
+        internal const string TARJETA_COD = "VISA_EL";
         #region IExtension
 
         public string Nombre
@@ -243,7 +243,7 @@ namespace ConciliacionesTC
                     MonedaCodigo = StringUtils.EqualsIgnoreCase(monedaCodigo, "858") ? PESOS_COD : DOLARES_COD,
                     Monto = montoVal,
                     NroTarjeta = ultimosDigitos,
-                    TarjetaCodigo = TARJETA_COD,
+                    TarjetaCodigo = visaType == VisaType.VISA_ELECTRON ? VisaElectron.TARJETA_COD : TARJETA_COD,
                     ArchivoImportacion = StringUtils.LimitMaxLength(file, 4000, false),
                     Sucursal = sucursal
                 };
