@@ -19,7 +19,7 @@ namespace ConciliacionesTC
         /// <summary>
         /// MASTER v3
         /// </summary>
-        public static List<ICuponConciliacion> ParseFile(string file, MasterType MasterType)
+        public static List<ICuponConciliacion> ParseFile(string file, MasterType masterType)
         {
             int contLine = 0;
 
@@ -53,10 +53,10 @@ namespace ConciliacionesTC
                             continue;
                         }
 
-                        TipoCuponCredito TipoCuponCredito = TipoCuponCredito.CONTADO;
+                        TipoCuponCredito tipoCupon = TipoCuponCredito.CONTADO;
 
                         CuponesConciliacion conciliacion = new CuponesConciliacion();
-                        if (MasterType == MasterType.MAESTRO)
+                        if (masterType == MasterType.MAESTRO)
                         {
                             if (strings[5].EqualsIgnoreCaseTrimmed("MAESTRO"))
                                 conciliacion.TarjetaCodigo = "MAESTRO";
@@ -65,7 +65,7 @@ namespace ConciliacionesTC
                                 continue; //quitamos las de Master o Master prepaga
                             }
                         }
-                        else if (MasterType == MasterType.MASTER)
+                        else if (masterType == MasterType.MASTER)
                         {
                             if (strings[5].EqualsIgnoreCaseTrimmed("MASTERCARD") || strings[5].EqualsIgnoreCaseTrimmed("MASTERCARD PREPAGA"))
                                 conciliacion.TarjetaCodigo = "MASTER";
@@ -74,7 +74,7 @@ namespace ConciliacionesTC
                                 continue; //quitamos las de Maestro
                             }
                         }
-                        else if (MasterType == MasterType.LIDER)
+                        else if (masterType == MasterType.LIDER)
                         {
                             if (strings[5].EqualsIgnoreCaseTrimmed("RED LIDER") || strings[5].EqualsIgnoreCaseTrimmed("LIDER"))
                                 conciliacion.TarjetaCodigo = "LIDER";
@@ -83,7 +83,7 @@ namespace ConciliacionesTC
                                 continue;
                             }
                         }
-                        else if (MasterType == MasterType.SODEXO)
+                        else if (masterType == MasterType.SODEXO)
                         {
                             if (strings[5].EqualsIgnoreCaseTrimmed("SODEXO") || strings[5].EqualsIgnoreCaseTrimmed("SODEXO ROU LIDER"))
                                 conciliacion.TarjetaCodigo = "SODEXO";
@@ -165,7 +165,7 @@ namespace ConciliacionesTC
                             continue;
                         }
 
-                        conciliacion.TipoCupon = TipoCuponCredito;
+                        conciliacion.TipoCupon = tipoCupon;
                         conciliacion.ArchivoImportacion = file.LimitMaxLength(MAX_NOMBRE_ARCHIVO, false);
                         transaciones.Add(conciliacion);
                     }

@@ -19,7 +19,7 @@ namespace ConciliacionesTC
         /// <summary>
         /// MASTER v4
         /// </summary>
-        public static List<ICuponConciliacion> ParseFile(string file, MasterType4 MasterType4)
+        public static List<ICuponConciliacion> ParseFile(string file, MasterType4 masterType4)
              {
                 int contLine = 0;
 
@@ -47,10 +47,10 @@ namespace ConciliacionesTC
 
                         if (strings[8].EqualsIgnoreCaseTrimmed("Ventas"))
                         {
-                            TipoCuponCredito TipoCuponCredito = TipoCuponCredito.CONTADO;
+                            TipoCuponCredito tipoCupon = TipoCuponCredito.CONTADO;
 
                             CuponesConciliacion conciliacion = new CuponesConciliacion();
-                            if (MasterType4 == MasterType4.MAESTRO)
+                            if (masterType4 == MasterType4.MAESTRO)
                             {
                                 if (strings[7].EqualsIgnoreCaseTrimmed("MAESTRO"))
                                     conciliacion.TarjetaCodigo = "MAESTRO";
@@ -59,7 +59,7 @@ namespace ConciliacionesTC
                                     continue; //quitamos las de Master o Master prepaga
                                 }
                             }
-                            else if (MasterType4 == MasterType4.MASTER)
+                            else if (masterType4 == MasterType4.MASTER)
                             {
                                 if (strings[7].EqualsIgnoreCaseTrimmed("MASTERCARD") || strings[7].EqualsIgnoreCaseTrimmed("MASTERCARD PREPAGA"))
                                     conciliacion.TarjetaCodigo = "MASTER";
@@ -68,7 +68,7 @@ namespace ConciliacionesTC
                                     continue; //quitamos las de Maestro
                                 }
                             }
-                            else if (MasterType4 == MasterType4.LIDER)
+                            else if (masterType4 == MasterType4.LIDER)
                             {
                                 if (strings[7].EqualsIgnoreCaseTrimmed("RED LIDER") || strings[7].EqualsIgnoreCaseTrimmed("LIDER"))
                                     conciliacion.TarjetaCodigo = "LIDER";
@@ -77,7 +77,7 @@ namespace ConciliacionesTC
                                     continue;
                                 }
                             }
-                            else if (MasterType4 == MasterType4.SODEXO)
+                            else if (masterType4 == MasterType4.SODEXO)
                             {
                                 if (strings[7].EqualsIgnoreCaseTrimmed("SODEXO") || strings[7].EqualsIgnoreCaseTrimmed("SODEXO ROU LIDER"))
                                     conciliacion.TarjetaCodigo = "SODEXO";
@@ -159,7 +159,7 @@ namespace ConciliacionesTC
                                 continue;
                             }
 
-                            conciliacion.TipoCupon = TipoCuponCredito;
+                            conciliacion.TipoCupon = tipoCupon;
                             conciliacion.ArchivoImportacion = file.LimitMaxLength(MAX_NOMBRE_ARCHIVO, false);
                             transaciones.Add(conciliacion);
                         }

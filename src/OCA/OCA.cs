@@ -87,13 +87,13 @@ namespace ConciliacionesTC
                         moneda = PESOS_COD;
                     }
 
-                    TipoCuponCredito TipoCuponCredito = TipoCuponCredito.DEBITO;
+                    TipoCuponCredito tipoCupon = TipoCuponCredito.DEBITO;
                     switch (movimiento)
                     {
-                        case "ON": TipoCuponCredito = TipoCuponCredito.CONTADO; break;
-                        case "OF": TipoCuponCredito = TipoCuponCredito.CREDITO; break;
-                        case "MN": TipoCuponCredito = TipoCuponCredito.DEBITO; break;
-                        case "SR": TipoCuponCredito = TipoCuponCredito.CREDITO; break;
+                        case "ON": tipoCupon = TipoCuponCredito.CONTADO; break;
+                        case "OF": tipoCupon = TipoCuponCredito.CREDITO; break;
+                        case "MN": tipoCupon = TipoCuponCredito.DEBITO; break;
+                        case "SR": tipoCupon = TipoCuponCredito.CREDITO; break;
                     }
 
                     conciliaciones.Add(new CuponesConciliacion
@@ -105,7 +105,7 @@ namespace ConciliacionesTC
                         MonedaCodigo = moneda,
                         Monto = montoPesos,
                         NroTarjeta = tarjeta,
-                        TipoCupon = TipoCuponCredito,
+                        TipoCupon = tipoCupon,
                         TarjetaCodigo = TARJETA_COD,
                         ArchivoImportacion = file.LimitMaxLength(MAX_NOMBRE_ARCHIVO, false)
                     });

@@ -69,7 +69,7 @@ namespace ConciliacionesTC
             string moneda = string.Empty;
             decimal? monto = null;
             string nroTarjeta = string.Empty;
-            TipoCuponCredito TipoCuponCredito = TipoCuponCredito.CREDITO;
+            TipoCuponCredito tipoCupon = TipoCuponCredito.CREDITO;
             string montoStr = string.Empty;
             CultureInfo culture = new CultureInfo("es-UY");
             NumberFormatInfo numberFormat = culture.NumberFormat;
@@ -123,7 +123,7 @@ namespace ConciliacionesTC
 
                 if(StringUtils.EqualsIgnoreCase(values[17].Trim(), "ON"))
                 {
-                    TipoCuponCredito = TipoCuponCredito.CONTADO;
+                    tipoCupon = TipoCuponCredito.CONTADO;
                 }            
             } 
             else if(values[0].Trim().ToUpper().StartsWith("CUPON"))
@@ -164,7 +164,7 @@ namespace ConciliacionesTC
 
                 if (StringUtils.EqualsIgnoreCase(values[17].Trim(), "ON"))
                 {
-                    TipoCuponCredito = TipoCuponCredito.CONTADO;
+                    tipoCupon = TipoCuponCredito.CONTADO;
                 }
             }
             else
@@ -181,7 +181,7 @@ namespace ConciliacionesTC
                 MonedaCodigo = moneda,
                 Monto = monto,
                 NroTarjeta = nroTarjeta,
-                TipoCupon = TipoCuponCredito,
+                TipoCupon = tipoCupon,
                 TarjetaCodigo = TARJETA_COD,
                 ArchivoImportacion = file.LimitMaxLength(MAX_NOMBRE_ARCHIVO, false)
             };
