@@ -122,7 +122,7 @@ namespace ConciliacionesTC
         private static List<int> VisaCodes = new List<int>{
                  1, 700, 102,  103, 104, 105, 106, 107, 108, 109, 110, 111, 112
             };
-        private static int GetCoutas(string codCuotas)
+        private static int GetCuotas(string codCuotas)
         {
             int planCode = int.Parse(codCuotas);
             if(planCode == 1 ||
@@ -132,12 +132,12 @@ namespace ConciliacionesTC
             return int.Parse(codCuotas.Substring(1));
         }
 
-        private static CuponesConciliacion GetCupon(string file, string line, int lineCount, VisaType visaType)
+        private static CuponesConciliacion GetCupon(string file, string line, int lineIndex, VisaType visaType)
         {
             CultureInfo cultureInfo = new CultureInfo("es-UY");
             string date = line.Substring(14, 8);
             DateTime dateVal ;
-            int val = 0;
+            int planCode = 0;
             if (DateTime.TryParseExact(date, "yyyyMMdd", cultureInfo, DateTimeStyles.None, out dateVal))
             {
                 string sucursal = string.Empty;
@@ -158,7 +158,7 @@ namespace ConciliacionesTC
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception(string.Format("No se pudo obtener el valor del Fecha Liquidación. Fila {0}", lineCount + 1), ex);
+                    throw new Exception(string.Format("No se pudo obtener el valor del Fecha Liquidación. Fila {0}", lineIndex + 1), ex);
                 }
 
                 string fechaProcesoStr = line.Substring(46, 8);
@@ -169,7 +169,7 @@ namespace ConciliacionesTC
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception(string.Format("No se pudo obtener el valor del Fecha de Proceso . Fila {0}", lineCount + 1), ex);
+                    throw new Exception(string.Format("No se pudo obtener el valor del Fecha de Proceso . Fila {0}", lineIndex + 1), ex);
                 }
 
                 string sistemaOrigen = line.Substring(68, 6).Trim();//NCAPI
@@ -183,16 +183,16 @@ namespace ConciliacionesTC
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception(string.Format("No se pudo obtener el valor del MONTO. Fila {0}", lineCount + 1), ex);
+                    throw new Exception(string.Format("No se pudo obtener el valor del MONTO. Fila {0}", lineIndex + 1), ex);
                 }
 
                 if (line.Length < 220)
                 {
-                    int.TryParse(line.Substring(138, 3).Trim(), out val);
+                    int.TryParse(line.Substring(138, 3).Trim(), out planCode);
 
-                    if(visaType == VisaType.VISA && !VisaCodes.Contains(val))
+                    if(visaType == VisaType.VISA && !VisaCodes.Contains(planCode))
                         return null;
-                    if (visaType == VisaType.VISA_ELECTRON && !VisaElectronCodes.Contains(val))
+                    if (visaType == VisaType.VISA_ELECTRON && !VisaElectronCodes.Contains(planCode))
                         return null;
 
                     nroTarjeta = line.Substring(114, 16).Trim();
@@ -205,11 +205,11 @@ namespace ConciliacionesTC
                 }
                 else
                 {
-                    int.TryParse(line.Substring(141, 3).Trim(), out val);
+                    int.TryParse(line.Substring(141, 3).Trim(), out planCode);
 
-                    if (visaType == VisaType.VISA && !VisaCodes.Contains(val))
+                    if (visaType == VisaType.VISA && !VisaCodes.Contains(planCode))
                         return null;
-                    if (visaType == VisaType.VISA_ELECTRON && !VisaElectronCodes.Contains(val))
+                    if (visaType == VisaType.VISA_ELECTRON && !VisaElectronCodes.Contains(planCode))
                         return null;
 
                     nroTarjeta = line.Substring(114, 19).Trim();
@@ -223,11 +223,11 @@ namespace ConciliacionesTC
                 int cuotasVal = 0;
                 try
                 {
-                    cuotasVal = GetCoutas(cuotas);
+                    cuotasVal = GetCuotas(cuotas);
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception(string.Format("No se pudo obtener el valor de las Cuotas. Fila {0}", lineCount + 1), ex);
+                    throw new Exception(string.Format("No se pudo obtener el valor de las Cuotas. Fila {0}", lineIndex + 1), ex);
                 }
 
 

@@ -70,19 +70,19 @@ namespace ConciliacionesTC
 
                     int nroQuota = 1;
 
-                    Decimal montoPesos;
-                    montoPesos = 0;
+                    Decimal montoVal;
+                    montoVal = 0;
                     string moneda = "";
                     if (!StringUtils.IsNullOrWhiteSpace(montoDolares))
                     {
-                        if (!Decimal.TryParse(montoDolares, NumberStyles.Number, culture, out montoPesos))
+                        if (!Decimal.TryParse(montoDolares, NumberStyles.Number, culture, out montoVal))
                             throw new BusinessException(string.Format("No se pudo obtener el valor del MONTO. Valor {0}", montoDolares), ExceptionType.BusinessError);
                         moneda = DOLARES_COD;
                     }
 
                     if (!StringUtils.IsNullOrWhiteSpace(monto))
                     {
-                        if (!Decimal.TryParse(monto, NumberStyles.Number, culture, out montoPesos))
+                        if (!Decimal.TryParse(monto, NumberStyles.Number, culture, out montoVal))
                             throw new BusinessException(string.Format("No se pudo obtener el valor del MONTO. Valor {0}", monto), ExceptionType.BusinessError);
                         moneda = PESOS_COD;
                     }
@@ -103,7 +103,7 @@ namespace ConciliacionesTC
                         NroCupon = nroTxStr,
                         Fecha = fechaTx,
                         MonedaCodigo = moneda,
-                        Monto = montoPesos,
+                        Monto = montoVal,
                         NroTarjeta = tarjeta,
                         TipoCupon = tipoCupon,
                         TarjetaCodigo = TARJETA_COD,
