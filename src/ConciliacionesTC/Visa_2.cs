@@ -86,9 +86,7 @@ namespace ConciliacionesTC
             {
                 string monedaCodigo= cuponLine[35] == "858" ? "UYU" : "USD";
                 string monto = cuponLine[31];
-                var monto2 = monto.Replace(",", string.Empty);
-                var monto3 = monto2.Replace("\"", "");
-                decimal val = decimal.Parse(monto3, CultureInfo.InvariantCulture);
+                decimal val = decimal.Parse(monto.Replace(",", string.Empty).Replace("\"", ""), CultureInfo.InvariantCulture);
                 string date = ParseDate(cuponLine[29]);
                 string cupon = cuponLine[7].Replace("\"", "");
                 cupon = cupon.Replace(",", "");
@@ -107,13 +105,13 @@ namespace ConciliacionesTC
                 };
                 return cuponConciliacion;
             }
-            catch(Exception e)
+            catch(Exception)
             {
                 if (System.Diagnostics.Debugger.IsAttached)
                 {
                     System.Diagnostics.Debugger.Break();
                 }
-                throw e;
+                throw;
             }
         }
 
@@ -121,13 +119,13 @@ namespace ConciliacionesTC
         
 
 
-        private string ParseCardCode(string cuponLine)
+        private string ParseCardCode(string cuenta)
         {
-            if(cuponLine == "DEBITO / ELECTRON" || cuponLine == "DEBITO - CONTADO")
+            if(cuenta == "DEBITO / ELECTRON" || cuenta == "DEBITO - CONTADO")
             {
                 return "VISA_EL";
             }
-            else if (cuponLine == "ALIMENTACION")
+            else if (cuenta == "ALIMENTACION")
             {
                 return "EDENRED";
             }
@@ -146,15 +144,15 @@ namespace ConciliacionesTC
             //ESPAÑOL
             string substringDate = date.Substring(0, date.IndexOf("@"));
             substringDate = substringDate.Replace("\"", "");
-            string[] nextSplitting = substringDate.Split(' ');
-            int monthNumber = Array.IndexOf(CultureMonths, nextSplitting[0])+1;
+            string[] dateParts = substringDate.Split(' ');
+            int monthNumber = Array.IndexOf(CultureMonths, dateParts[0])+1;
             string month = monthNumber.ToString();
             if(monthNumber<10)
             {
                 month = "0" + month;
             }
-            string day = nextSplitting[1].Replace(",", "");
-            string year = nextSplitting[2];
+            string day = dateParts[1].Replace(",", "");
+            string year = dateParts[2];
 
            
 
