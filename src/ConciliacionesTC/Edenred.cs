@@ -87,8 +87,7 @@ namespace ConciliacionesTC
                     catch (Exception ex) { throw new Exception(string.Format("No se pudo obtener el valor del MONTO. Columna {0} , Valor {1}", montoField + 1, lineFields[montoField]), ex); } // 8- TOTAL
                     
                     var nroTarjeta = lineFields[15].Trim();
-                    var valor = nroTarjeta.Replace("*", "").Replace("X", "").Trim();
-                    cupon.NroTarjeta = valor;
+                    cupon.NroTarjeta = nroTarjeta.Replace("*", "").Replace("X", "").Trim();
 
                     cupon.TipoCupon = tipoCupon;
                     cupon.TarjetaCodigo = TARJETA_COD;

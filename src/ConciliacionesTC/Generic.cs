@@ -58,8 +58,7 @@ namespace ConciliacionesTC
 
             while (csvReader.Read())
             {
-                var validFooter = ValidatorHelper.IsValidRow(csvReader, financieraParserHelper.CuponLineaValidators);
-                if (!validFooter)
+                if (!ValidatorHelper.IsValidRow(csvReader, financieraParserHelper.CuponLineaValidators))
                     continue;
 
                 var cuponConciliacion = csvReader.GetRecord<CuponesConciliacion>();

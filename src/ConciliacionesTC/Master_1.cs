@@ -94,7 +94,7 @@ namespace ConciliacionesTC
             catch (Exception ex)
             {
                 throw new BusinessException(StringUtils.FormatString("Error al procesar el archivo {0}, línea: {1}.\n{2}",
-                    file, lineNumber, ex.Message), MileLio.Commons.Exceptions.ExceptionType.FailedOperation);
+                    file, lineNumber, ex.Message), ExceptionType.FailedOperation);
             }
         }
     }

@@ -50,7 +50,6 @@ namespace ConciliacionesTC
 
         private List<ICuponConciliacion> ParseFile(string file)
         {
-            CultureInfo cultureInfo = new CultureInfo("es-UY");
             List<ICuponConciliacion> cupones = new List<ICuponConciliacion>();
             string[] lines = File.ReadAllLines(file);
             int linea = 0;
@@ -83,7 +82,6 @@ namespace ConciliacionesTC
             CultureInfo cultureInfo = new CultureInfo("es-UY");
             var nfi = cultureInfo.NumberFormat;
             var decimalSeparator = nfi.NumberDecimalSeparator;
-            var groupSeparator = nfi.NumberGroupSeparator;
             if (values[0].StartsWith("grupo"))
                 return null;
 

@@ -41,7 +41,6 @@ namespace ConciliacionesTC
 
         private List<ICuponConciliacion> ParseFile(string file)
         {
-            CultureInfo culture = new CultureInfo("es-UY");
             List<ICuponConciliacion> conciliaciones = new List<ICuponConciliacion>();
             string[] lines = File.ReadAllLines(file);
             int linea = 0;
@@ -74,7 +73,6 @@ namespace ConciliacionesTC
             CultureInfo culture = new CultureInfo("es-UY");
             NumberFormatInfo numberFormat = culture.NumberFormat;
             string decimalSeparator = numberFormat.NumberDecimalSeparator;
-            string thousandsSeparator = numberFormat.NumberGroupSeparator;
 
             CuponesConciliacion conciliacion;
 
