@@ -30,14 +30,12 @@ namespace ConciliacionesTC.CsvParserHelper
 
         private void LoadConfigurationFile()
         {
-            financieraParserHelpers = new List<FinancieraParserHelper>();          
             string json = File.ReadAllText(jsonConfigPath);
             financieraParserHelpers = JsonConvert.DeserializeObject<List<FinancieraParserHelper>>(json);
         }
 
         private void LoadMonedasMilelioConverters()
         {
-            MonedaMilelioConverters = new List<MonedaMilelioConverter>();
             string json = File.ReadAllText(jsonMonedaMilelioConvertersPath);
             MonedaMilelioConverters = JsonConvert.DeserializeObject<List<MonedaMilelioConverter>>(json);
         }
